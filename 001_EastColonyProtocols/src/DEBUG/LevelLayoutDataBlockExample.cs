@@ -1,0 +1,11 @@
+using LevelGeneration;
+
+namespace DEBUG
+{
+	public class LevelLayoutDataBlockExample
+	{
+		public LevelLayoutDataBlockExample()
+		{
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using CustomReactorSpawns.Managers;
+using GameData;
+using HarmonyLib;
+using LevelGeneration;
+using SNetwork;
+
+namespace CustomReactorSpawns.Patches;
+
+[HarmonyPatch(typeof(LG_WardenObjective_Reactor), nameof(LG_WardenObjective_Reactor.OnBuildDone))]
+class Patch_ReactorBuildDone
+{
+    static void Postfix(LG_WardenObjective_Reactor __instance)
+    {
+        // Only the host applies the choices, matching the update patch.
+        if (SNet.IsMaster && Entry.ReactoSpawnSettings != null)
+        {
+            foreach (var c in Entry.ReactoSpawnSettings)
+            {
+                // Each reactor is matched against the active objective of its own layer.
+                if (c.TargetWardenObjectiveID == (long)WardenObjectiveManager.ActiveWardenObjective(__instance.SpawnNode.LayerType).persistentID)
+                {
+                    // One container per layer; a later build in that layer replaces the earlier
+                    // one.
+                    if (!Patch_ReactorUpdate.m_containers.ContainsKey(__instance.SpawnNode.LayerType))
+                    {
+                        Patch_ReactorUpdate.m_containers.Add(__instance.SpawnNode.LayerType, c);
+                    }
+                    else
+                    {
+                        Patch_ReactorUpdate.m_containers[__instance.SpawnNode.LayerType] = c;
+                    }
+                    Logger.LogMessage("Successfully loaded custom zone spawns for Layer" + __instance.SpawnNode.LayerType.ToString());
+                }
+            }
+        }
+    }
+}
