@@ -99,4 +99,8 @@ namespace Modules
 			var data = JsonConvert.DeserializeObject<TankBodyPart>(file);
 		}
 	}
+
+	public class TankBodyPart
+	{
+	}
 }

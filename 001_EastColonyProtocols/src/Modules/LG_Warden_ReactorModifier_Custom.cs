@@ -74,8 +74,8 @@ namespace Modules
 		/// </summary>
 		public void TriggerSurvivalWave(TriggerSurvivalWave triggerSurvivalWave)
 		{
-				Mastermind.Current.TriggerSurvivalWave(Reactor.SpawnNode, triggerSurvivalWave.SurvivalWaveSettings, 
-					triggerSurvivalWave.SurvivalWavePopulation, out eventID, SurvivalWaveSpawnType.InSuppliedCourseNodeZone,
+				Mastermind.Mastermind.Current.TriggerSurvivalWave(Reactor.SpawnNode, triggerSurvivalWave.SurvivalWaveSettings, 
+					triggerSurvivalWave.SurvivalWavePopulation, ref eventID, SurvivalWaveSpawnType.InSuppliedCourseNodeZone,
 					triggerSurvivalWave.SurvivalWaveDelay, true, false, default);
 
 		}
@@ -184,7 +184,7 @@ namespace Modules
 					{
 						// Only events still known to Mastermind are stopped; missing IDs are
 						// ignored.
-						if(Mastermind.Current.TryGetEvent(triggerEvent.MasterMindEventTrigger.MasterMindEventID, out gettedEvent))
+						if(Mastermind.Mastermind.Current.TryGetEvent(triggerEvent.MasterMindEventTrigger.MasterMindEventID, ref gettedEvent))
 						gettedEvent.StopEvent();
 					}
 		}

@@ -18,8 +18,8 @@ namespace SurvivalWavesModifier
 		public bool TryGetEnemyGroupBySurvivalWaveEventID(ushort EventID, out EnemyGroup GrouptoGet)
 		{
 			GrouptoGet = null;
-			if (Mastermind.Current != null && Mastermind.Current.m_activeGroups.Count > 0)
-				foreach (var ActiveGroup_EnemyGroup in Mastermind.Current.m_activeGroups)
+			if (Mastermind.Mastermind.Current != null && Mastermind.Mastermind.Current.m_activeGroups.Count > 0)
+				foreach (var ActiveGroup_EnemyGroup in Mastermind.Mastermind.Current.m_activeGroups)
 				if(ActiveGroup_EnemyGroup != null && ((MastermindEvent)ActiveGroup_EnemyGroup.SurvivalWave).EventID == EventID)
 					{
 						GrouptoGet = ActiveGroup_EnemyGroup;

@@ -44,10 +44,10 @@ class Patch_ReactorUpdate
                                 {
                                     // The zone's first course node is the anchor; zones without
                                     // nodes cannot spawn.
-                                    if (Builder.CurrentFloor.TryGetZoneByLocalIndex(Point.FromLayer, Point.CustomZoneIndex, ref lg_Zone) && lg_Zone.m_courseNodes.Count > 0)
+                                    if (Builder.CurrentFloor.TryGetZoneByLocalIndex(Point.FromLayer, Point.CustomZoneIndex, out lg_Zone) && lg_Zone.m_courseNodes.Count > 0)
                                     {
                                         ushort WaveID = 0;
-                                        Mastermind.Current.TriggerSurvivalWave(lg_Zone.m_courseNodes[0], enemyWaveData.WaveSettings, enemyWaveData.WavePopulation, ref WaveID, SurvivalWaveSpawnType.InSuppliedCourseNodeZone, 0f);
+                                        Mastermind.Mastermind.Current.TriggerSurvivalWave(lg_Zone.m_courseNodes[0], enemyWaveData.WaveSettings, enemyWaveData.WavePopulation, ref WaveID, SurvivalWaveSpawnType.InSuppliedCourseNodeZone, 0f);
                                         __instance.m_enemyWaveID = WaveID;
                                         // Advancing the index keeps this wave from firing again on
                                         // the next frame.

@@ -1,7 +1,7 @@
 using ChainedPuzzles;
 using EastColonyProtocols.CustomData;
 using EastColonyProtocols.EastColony;
-using EastColonyProtocols.Modules;
+using Mastermind;
 using EastColonyProtocols.Utils;
 using GameData;
 using LevelGeneration;

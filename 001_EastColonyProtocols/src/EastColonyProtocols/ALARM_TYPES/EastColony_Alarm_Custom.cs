@@ -12,13 +12,10 @@ using EastColonyProtocols.EastColony;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EastColonyProtocols.EastColony.eEVENTS;
 using AIGraph;
 using Player;
 using SNetwork;
 using UnhollowerBaseLib;
-using static EastColonyProtocols.Utils.EventUtils;
-using static EastColonyProtocols.EastColony.ECPEvents;
 
 namespace EastColonyProtocols.ALARM_TYPES;
 
@@ -237,7 +234,7 @@ public class EastColony_Alarm_Custom : EastColony_Alarm_Base
                         if (SNet.IsMaster)
                         {
                             AIG_CourseNode courseNode = Builder.GetElevatorArea().m_courseNode;
-                            Mastermind.Current.TriggerSurvivalWave(
+                            Mastermind.Mastermind.Current.TriggerSurvivalWave(
                                 courseNode,
                                 m_currentPuzzlesData.OnPuzzleShowWaveSettings,
                                 m_currentPuzzlesData.OnPuzzleShowWavePopulation,
@@ -267,7 +264,7 @@ public class EastColony_Alarm_Custom : EastColony_Alarm_Base
             {
                 if (inputLine != null)
                 {
-                    if (cmd == TERM_Command.EventCustom)
+                    if (cmd == (TERM_Command)CustomTermCommands.AlarmSequenceRestore)
                     {
                         ContinueAlarm();
                         __instance.AddOutput("ALARM SEQUENCE SCAN RESTORED!!", true);
@@ -358,7 +355,7 @@ public class EastColony_Alarm_Custom : EastColony_Alarm_Base
                             if (SNet.IsMaster)
                             {
                                 AIG_CourseNode courseNode = Builder.GetElevatorArea().m_courseNode;
-                                Mastermind.Current.TriggerSurvivalWave(
+                                Mastermind.Mastermind.Current.TriggerSurvivalWave(
                                     courseNode,
                                     m_currentPuzzlesData.OnPuzzleDoneWaveSettings,
                                     m_currentPuzzlesData.OnPuzzleDoneWavePopulation,

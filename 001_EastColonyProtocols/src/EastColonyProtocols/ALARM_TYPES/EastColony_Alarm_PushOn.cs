@@ -1,6 +1,6 @@
 using ChainedPuzzles;
 using EastColonyProtocols.EastColony;
-using EastColonyProtocols.EastColony.eEVENTS;
+using eEVENTS;
 using GameData;
 
 namespace EastColonyProtocols.ALARM_TYPES

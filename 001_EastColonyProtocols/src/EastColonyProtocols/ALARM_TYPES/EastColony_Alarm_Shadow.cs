@@ -1,11 +1,9 @@
 using ChainedPuzzles;
 using EastColonyProtocols.CustomData;
 using EastColonyProtocols.EastColony;
-using EastColonyProtocols.Evaluator;
 using EastColonyProtocols.Managers;
 using EastColonyProtocols.UpdateHandler;
 using EastColonyProtocols.Utils;
-using EastColonyProtocols.UtilsBundle;
 using Enemies;
 using GameData;
 using LevelGeneration;
@@ -16,7 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnhollowerBaseLib;
 using UnityEngine;
-using static eEVENTS;
+using eEVENTS;
 namespace EastColonyProtocols.ALARM_TYPES
 {
     /// <summary>
@@ -406,7 +404,7 @@ namespace EastColonyProtocols.ALARM_TYPES
                 chainedPuzzleInstance.m_sound.Post(AK.EVENTS.ALARM_AMBIENT_LOOP);
                 RedAlarm(chainedPuzzleInstance.m_sourceArea.m_courseNode, "D70000", 2);
                 Reactor.m_sound.Post(AK.EVENTS.ALARM_AMBIENT_LOOP);
-                Mastermind.Current.TriggerSurvivalWave(Reactor.SpawnNode, 32, 1, ref m_eventID, SurvivalWaveSpawnType.InRelationToClosestAlivePlayer, 10, default, true, false, default);
+                Mastermind.Mastermind.Current.TriggerSurvivalWave(Reactor.SpawnNode, 32, 1, ref m_eventID, SurvivalWaveSpawnType.InRelationToClosestAlivePlayer, 10, true, false, default);
             }
             // Stops listening for terminal commands once the chain is solved, for every puzzle ID.
             EastColonyProtocols.EastColony.CoreMain.Current.OnInputEvents.Remove(OnInputCommand);

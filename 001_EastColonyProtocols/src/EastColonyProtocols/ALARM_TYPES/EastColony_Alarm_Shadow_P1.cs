@@ -1,15 +1,13 @@
 using ChainedPuzzles;
 using EastColonyProtocols.CustomData;
 using EastColonyProtocols.EastColony;
-using EastColonyProtocols.Evaluator;
 using EastColonyProtocols.Managers;
 using EastColonyProtocols.UpdateHandler;
-using EastColonyProtocols.UtilsBundle;
 using LevelGeneration;
 using SNetwork;
 using System;
 using UnityEngine;
-using static eEVENTS;
+using eEVENTS;
 namespace EastColonyProtocols.ALARM_TYPES
 {
     //Shadow Puzzle Type P1 Alarm
@@ -78,7 +76,7 @@ namespace EastColonyProtocols.ALARM_TYPES
                 // messages.
                 if (SNet.IsMaster)
                 {
-                    Mastermind.Current.TriggerSurvivalWave(Builder.GetElevatorArea().m_courseNode, 53, 20, ref CustomSurvivalEventID, SurvivalWaveSpawnType.InSuppliedCourseNodeZone, 15, true, false, default);
+                    Mastermind.Mastermind.Current.TriggerSurvivalWave(Builder.GetElevatorArea().m_courseNode, 53, 20, ref CustomSurvivalEventID, SurvivalWaveSpawnType.InSuppliedCourseNodeZone, 15, true, false, default);
                 }
                 DelayApexEvent();
                 inputEnable = true;
@@ -99,7 +97,7 @@ namespace EastColonyProtocols.ALARM_TYPES
             // nothing more.
             if (eECPEventType == eECPEventType.OnReactorStartUp && SNet.IsMaster)
             {
-                if (SNet.IsMaster && Mastermind.Current.TryGetEvent(CustomSurvivalEventID, ref @event))
+                if (SNet.IsMaster && Mastermind.Mastermind.Current.TryGetEvent(CustomSurvivalEventID, ref @event))
                 {
                     @event.StopEvent();
                 }

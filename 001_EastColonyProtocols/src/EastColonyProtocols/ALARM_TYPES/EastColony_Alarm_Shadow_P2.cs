@@ -8,7 +8,6 @@ using LevelGeneration;
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Events;
 namespace EastColonyProtocols.ALARM_TYPES
 {
     /// <summary>

@@ -1,11 +1,8 @@
 using ChainedPuzzles;
 using EastColonyProtocols.CustomData;
-using EastColonyProtocols.CustomData.UI.Prompts;
 using EastColonyProtocols.Network;
 using GameData;
-using Localization;
 using Mastermind;
-using Mastermind.Setups;
 using Player;
 using UnityEngine;
 
@@ -44,7 +41,7 @@ namespace EastColonyProtocols.ALARM_TYPES
                 StopEvent(this.CurrentSurvivalEventID);
                 ushort num = this.CurrentSurvivalEventID;
                 // The new event ID comes back through num and is stored as the current one.
-                Mastermind.Current.TriggerSurvivalWave(this.chainedPuzzleInstance.m_sourceArea.m_courseNode, 0U, 0U, ref num, SurvivalWaveSpawnType.Event, 10f, true, false, default(Vector3));
+                Mastermind.Mastermind.Current.TriggerSurvivalWave(this.chainedPuzzleInstance.m_sourceArea.m_courseNode, 0U, 0U, ref num, SurvivalWaveSpawnType.Event, 10f, true, false, default(Vector3));
                 this.CurrentSurvivalEventID = num;
                 Mastermind.MastermindEvent mastermindEvent;
                 if (this.TryToGetEvent(this.CurrentSurvivalEventID, out mastermindEvent))

@@ -15,12 +15,11 @@ namespace EastColonyProtocols.CustomData
 
         public static T GetData(string file)
         {
-            // The path uses backslashes, so it is Windows-specific.
-            string path = Paths.ConfigPath + "\\Rundowns\\ECP";
+            string path = Paths.ConfigPath + "/Rundowns/ECP";
             if (Directory.Exists(path))
             {
                 return JsonConvert.DeserializeObject<T>(
-                    File.ReadAllText(path + "\\custom\\" + file + ".json")
+                    File.ReadAllText(path + "/custom/" + file + ".json")
                     );
             }
             return null;

@@ -5,13 +5,13 @@ using ChainedPuzzles;
 using Enemies;
 using EastColonyProtocols.ALARM_TYPES;
 using EastColonyProtocols.Managers;
-using EastColonyProtocols.Modules;
+using Modules;
 using EastColonyProtocols.UpdateHandler;
 using EastColonyProtocols.Utils;
+using GameData;
 using Globals;
 using HarmonyLib;
 using LevelGeneration;
-using Localization;
 using SNetwork;
 using System;
 using System.Collections.Generic;
@@ -285,6 +285,7 @@ namespace EastColonyProtocols.EastColony
 
         internal static bool EnableLogMessage = true;
         internal static bool EnableLogDebug = true;
+        internal static bool EnableLogWarning = true;
         internal static bool EnableLogError = true;
         internal static bool EnableLogFatal = true;
 
@@ -305,6 +306,16 @@ namespace EastColonyProtocols.EastColony
                 if (EnableLogDebug)
                 {
                     LogSource.LogDebug(o);
+                }
+            }
+        }
+        public static void LogWarning(object o)
+        {
+            if (LogSource != null)
+            {
+                if (EnableLogWarning)
+                {
+                    LogSource.LogWarning(o);
                 }
             }
         }

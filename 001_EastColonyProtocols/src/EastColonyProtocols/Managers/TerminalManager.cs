@@ -12,7 +12,7 @@ namespace EastColonyProtocols.Managers
         /// </summary>
         public static void AddCustomCommand(CustomTermCommands cmd,LG_ComputerTerminal terminal, string CommandLine, string desc)
         {
-            terminal.m_command.AddCommand(cmd, "Thing", desc); 
+            terminal.m_command.AddCommand((TERM_Command)cmd, "Thing", desc); 
            
         }
     }

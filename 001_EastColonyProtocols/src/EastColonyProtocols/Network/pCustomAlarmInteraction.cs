@@ -1,9 +1,7 @@
 using ChainedPuzzles;
 using EastColonyProtocols.CustomData;
-using EastColonyProtocols.CustomData.Network;
 using SNetwork;
 using Player;
-using EastColonyProtocols.Integration;
 using static ChainedPuzzles.ChainedPuzzleManager;
 
 namespace EastColonyProtocols.Network

@@ -9,7 +9,7 @@ namespace EastColonyProtocols.Utils
         /// <summary>
         /// Copies element by element into a new Il2Cpp list; a null input throws.
         /// </summary>
-        public static Il2CppSystem.Collections.Generic.List<T> ToCppList<T>(System.Collections.Generic.List<T> list)
+        public static Il2CppSystem.Collections.Generic.List<T> ToCppList<T>(this System.Collections.Generic.List<T> list)
         {
             var l = new Il2CppSystem.Collections.Generic.List<T>();
             foreach (var item in list)
@@ -35,7 +35,7 @@ namespace EastColonyProtocols.Utils
         /// <summary>
         /// Compares the exact runtime Il2Cpp type, so subclasses of T give false.
         /// </summary>
-        public static bool IsEquals<T>(Il2CppSystem.Object obj) =>
+        public static bool IsEquals<T>(this Il2CppSystem.Object obj) =>
             obj.GetIl2CppType().Equals(Il2CppType.Of<T>());
     }
 }

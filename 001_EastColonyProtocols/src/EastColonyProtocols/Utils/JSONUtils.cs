@@ -1,7 +1,6 @@
 using Enemies;
 using Newtonsoft.Json;
 using System.IO;
-using Inventory;
 using Player;
 using BepInEx;
 

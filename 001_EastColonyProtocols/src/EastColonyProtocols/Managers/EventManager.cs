@@ -1,0 +1,7 @@
+namespace EastColonyProtocols.Managers
+{
+    public static class EventManager
+    {
+        public static ushort CleanupManager;
+    }
+}
