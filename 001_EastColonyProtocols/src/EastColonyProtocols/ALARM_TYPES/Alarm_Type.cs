@@ -9,6 +9,7 @@ namespace EastColonyProtocols.ALARM_TYPES
         Shadow_P1,
         Shadow_P2,
         PushOn,
+        Survival_Rounds_1,
     }
 
 }

@@ -52,6 +52,7 @@ namespace EastColonyProtocols.ALARM_TYPES
                     {
                         this.survivalWaveModifier = new SurvivalWavesModifier.SurvivalWaveModifier(survivalWave);
                         survivalWaveModifier.HoldWave(true);
+                        SurvivalWavesModifier.MasterMindModifierManager.Current.modifiers.Add(survivalWaveModifier);
                     }  
                 }
             }

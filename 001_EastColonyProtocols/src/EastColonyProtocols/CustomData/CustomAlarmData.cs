@@ -16,6 +16,7 @@ namespace EastColonyProtocols.CustomData
     public class CustomAlarmData
     {
         public string name { get; set; }
+        public ALARM_TYPES.Alarm_Type? AlarmType { get; set; }
         public bool CueLightsOffOnStart { get; set; }
         public bool CueLightsOnOnEnd { get; set; }
         public bool ChangeToEmergencyLightsOnStart { get; set; }

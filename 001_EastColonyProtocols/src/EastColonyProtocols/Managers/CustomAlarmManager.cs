@@ -48,14 +48,18 @@ namespace EastColonyProtocols.Managers
             // them again from the instance alone.
             int id = instance.GetInstanceID();
 
-            if (m_alarmDataByID.ContainsKey(data.persistentID))
+            if (m_alarmDataByID.TryGetValue(data.persistentID, out var customData))
             {
-                EastColony_Alarm_Custom alarm = new EastColony_Alarm_Custom();
-
-                if (m_alarmDataByID.TryGetValue(data.persistentID, out var customData))
+                // The entry's AlarmType names the kind; without one it is the custom alarm.
+                EastColony_Alarm_Base alarm = customData.AlarmType switch
                 {
-                    alarm.CustomAlarmData = customData;
-                }
+                    Alarm_Type.Shadow => new EastColony_Alarm_Shadow(),
+                    Alarm_Type.Shadow_P1 => new EastColony_Alarm_Shadow_P1(),
+                    Alarm_Type.Shadow_P2 => new EastColony_Alarm_Shadow_P2(),
+                    Alarm_Type.PushOn => new EastColony_Alarm_PushOn(),
+                    Alarm_Type.Survival_Rounds_1 => new EastColony_Alarm_Survival_Rounds_1(),
+                    _ => new EastColony_Alarm_Custom { CustomAlarmData = customData },
+                };
 
                 alarm.OnPuzzleSetup(instance, data);
 
@@ -78,6 +82,6 @@ namespace EastColonyProtocols.Managers
             }
         }
 
-        private Dictionary<int, EastColony_Alarm_Custom> CustomAlarms = new Dictionary<int, EastColony_Alarm_Custom>();
+        private Dictionary<int, EastColony_Alarm_Base> CustomAlarms = new Dictionary<int, EastColony_Alarm_Base>();
     }
 }
