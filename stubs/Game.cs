@@ -42,10 +42,10 @@ public class DRAMA_Alert
 
 public class DRAMA_Encounter
 {
-    public int m_updates;
-
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void Update() => m_updates++;
+    public void Update()
+    {
+    }
 }
 
 public class DRAMA_Sneaking
@@ -106,12 +106,10 @@ public class InteractionGuiLayer
 {
     public bool MessageVisible;
     public string m_message;
-    public ePUIMessageStyle m_style;
 
     public void SetMessage(string message, ePUIMessageStyle style, int priority)
     {
         m_message = message;
-        m_style = style;
     }
 }
 
