@@ -9,6 +9,8 @@ using Xunit;
 
 public class PatchTests
 {
+    public PatchTests() => Level.New();
+
     private static EnemyAgent Enemy(string name)
     {
         EnemyAgent enemy = new EnemyAgent { EnemyData = new EnemyDataBlock { name = name } };
@@ -20,7 +22,6 @@ public class PatchTests
     [Fact]
     public void TheBossForcesCombatUntilItDiesThenStopsTheWavesAndUnlocksExtraction()
     {
-        Level.New();
         DramaManager.m_goToCombat = false;
         ushort wave = 0;
         Mastermind.Mastermind.Current.TriggerSurvivalWave(Level.Elevator.m_courseNode, 1, 1, ref wave);
