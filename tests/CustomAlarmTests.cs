@@ -13,7 +13,6 @@ public class CustomAlarmTests
     private LG_ComputerTerminal m_terminal;
     private ChainedPuzzleInstance m_puzzle;
     private LG_Light m_light;
-    private ushort m_alarmWave;
 
     /// <summary>Plays the alarm up to the pause after its first scan and the restore prompt.</summary>
     private void PlayToPause()
@@ -53,7 +52,6 @@ public class CustomAlarmTests
         m_puzzle = Level.Puzzle(300, 2);
         LG_Factory.OnFactoryBuildDone();
         m_puzzle.OnStateChange(Level.State(eChainedPuzzleStatus.Active), Level.State(eChainedPuzzleStatus.Triggered), false);
-        m_alarmWave = m_puzzle.GetSetSurvivalWaveID();
         m_puzzle.m_chainedPuzzleCores[0].Complete();
         Level.Frames(3);
     }
