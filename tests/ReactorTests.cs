@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using BepInEx;
 using ChainedPuzzles;
 using EastColonyProtocols.CustomData;
 using EastColonyProtocols.EastColony;
@@ -94,6 +96,31 @@ public class ReactorTests
         Level.Frames(2);
 
         Assert.Equal(new List<uint> { 10 }, reactor.m_sound.Posted);
+    }
+
+    [Fact]
+    public void AWaveStartedAtIntenseIsStoppedByACompleteEventNamingIntense()
+    {
+        Level.New(402);
+        string config = Directory.CreateTempSubdirectory().FullName, shipped = Paths.ConfigPath;
+        Directory.CreateDirectory(config + "/Rundowns/ECP/custom");
+        File.WriteAllText(config + "/Rundowns/ECP/custom/LG_WardenData.json", @"{ ""ModifiedReactors"": [ { ""ObjectiveID"": 402, ""Enabled"": true, ""ReactorWaves"": [ { ""OnStartUp_Intro"": {}, ""OnStartUp_Verify"": {},
+            ""OnStartUp_Intense"": { ""EventsOnEnter"": [ { ""Enabled"": true, ""MasterMindEventTrigger"": {}, ""SurvivalWave"": { ""SurvivalWaveSettings"": 1 } } ] },
+            ""OnStartUp_Complete"": { ""EventsOnEnter"": [ { ""Enabled"": true, ""StopMasterMindEvent"": { ""WaveID"": 0, ""ForReactorStatus"": ""Startup_intense"" } } ] } } ] } ] }");
+        Paths.ConfigPath = config;
+        LG_Warden_ReactorModifierManager manager = new LG_Warden_ReactorModifierManager();
+        Paths.ConfigPath = shipped;
+        LG_WardenObjective_Reactor reactor = Level.Reactor();
+        manager.SetReactor(reactor);
+        foreach (eReactorStatus status in new[] { eReactorStatus.Startup_intro, eReactorStatus.Startup_intense, eReactorStatus.Startup_waitForVerify, eReactorStatus.Startup_complete })
+        {
+            manager.OnStateChange(reactor, new pReactorState(), new pReactorState { status = status, stateCount = 1 }, false);
+            Level.Frames(1);
+            if (status == eReactorStatus.Startup_intense)
+                Assert.Single(Waves);
+        }
+
+        Assert.Empty(Waves);
     }
 
     /// <summary>A built reactor whose first enemy wave, of this spawn type, is due.</summary>

@@ -15,14 +15,17 @@ namespace Modules
 		{
 			if (oldstate.status != newstate.status)
 			{				
+				// Stored for later delayed events, which tag spawned waves with this status and
+				// count.
+				currentReactorstatus = newstate.status;
+				WaveID = newstate.stateCount;
 				// stateCount is taken as 1-based, so stateCount 1 selects ReactorWaves[0]. The
 				// bounds check below rejects counts beyond the list.
 				int currentWave = newstate.stateCount - 1;
 				if (ReactorWaves.Count > 0 && ReactorWaves.Count >  currentWave)
 				{
 
-					// Each matched status fires its events and returns; the return skips recording
-					// status and wave ID below.
+					// Each matched status fires its events and returns.
 					if (newstate.status == eReactorStatus.Startup_intense)
 					{
 						TriggerEvents(ReactorWaves[currentWave].OnStartUp_Intense);
@@ -35,8 +38,7 @@ namespace Modules
 						return;
 					}
 
-					// A failed verify fires only the failure events; a passed verify falls through
-					// and also records the state.
+					// A failed verify fires only the failure events; a passed verify falls through.
 					if (newstate.status == eReactorStatus.Startup_waitForVerify)
                     {
 						if (newstate.verifyFailed)
@@ -55,10 +57,6 @@ namespace Modules
 						TriggerEvents(ReactorWaves[currentWave].OnStartUp_Complete);
 					}
 				}
-				// Stored for later delayed events, which tag spawned waves with this status and
-				// count.
-				currentReactorstatus = newstate.status;
-				WaveID = newstate.stateCount;
 			}
 		}
 
