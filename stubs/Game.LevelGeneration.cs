@@ -74,9 +74,15 @@ namespace LevelGeneration
         {
         }
 
+        /// <summary>The game's own wave spawning, on the host: a due enemy wave spawns by the reactor and the index moves on.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update()
         {
+            if (SNetwork.SNet.IsMaster && m_spawnEnemies && m_currentEnemyWaveIndex < m_currentWaveData.EnemyWaves.Count && m_currentWaveProgress > m_currentWaveData.EnemyWaves[m_currentEnemyWaveIndex].SpawnTimeRel)
+            {
+                ReactorWaveEnemyData wave = m_currentWaveData.EnemyWaves[m_currentEnemyWaveIndex++];
+                Mastermind.Mastermind.Current.TriggerSurvivalWave(SpawnNode, wave.WaveSettings, wave.WavePopulation, ref m_enemyWaveID);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -8,6 +8,7 @@ using EastColonyProtocols.EastColony;
 using GameData;
 using LevelGeneration;
 using Mastermind;
+using SNetwork;
 using Xunit;
 
 public class AlarmKindTests
@@ -43,7 +44,7 @@ public class AlarmKindTests
         int handlers = CoreMain.Current.OnInputEvents.Count;
 
         puzzle.m_chainedPuzzleCores[1].Complete();
-        Assert.Equal(new[] { eLocalZoneIndex.Zone_10, eLocalZoneIndex.Zone_11 }, WardenObjectiveManager.m_executedEvents.ConvertAll(e => e.LocalIndex));
+        Assert.Equal(new[] { eLocalZoneIndex.Zone_10, eLocalZoneIndex.Zone_10, eLocalZoneIndex.Zone_11 }, WardenObjectiveManager.m_executedEvents.ConvertAll(e => e.LocalIndex));
         Assert.Equal("D70000".Hex(), light.m_color);
         Assert.Same(reactor.SpawnNode, Wave(32).m_courseNode);
         Assert.True(CoreMain.Current.OnInputEvents.Count < handlers);
@@ -51,7 +52,7 @@ public class AlarmKindTests
         // Puzzle 105 unlocks Zone_12 after its first scan.
         Level.Zone(eLocalZoneIndex.Zone_12, terminals: 1);
         Alarm(Alarm_Type.Shadow, 105, 2).m_chainedPuzzleCores[0].Complete();
-        Assert.Equal(eLocalZoneIndex.Zone_12, WardenObjectiveManager.m_executedEvents[2].LocalIndex);
+        Assert.Equal(eLocalZoneIndex.Zone_12, WardenObjectiveManager.m_executedEvents[3].LocalIndex);
     }
 
     [Fact]
@@ -81,6 +82,23 @@ public class AlarmKindTests
         puzzle.m_chainedPuzzleCores[0].Complete();
         Assert.Equal(2, GuiManager.PlayerLayer.m_wardenIntel.m_subObjectiveMessages.Count);
         Assert.Contains("REACTOR_STARTUP", GuiManager.PlayerLayer.m_wardenIntel.m_subObjectiveMessages[1]);
+    }
+
+    [Fact]
+    public void ShadowP1HidesItsPromptOnAClientToo()
+    {
+        Level.New();
+        SNet.IsMaster = false;
+        LG_ComputerTerminal terminal = Level.Zone(eLocalZoneIndex.Zone_1, terminals: 1).TerminalsSpawnedInZone[0];
+        terminal.m_command.AddCommand(TERM_Command.ReactorStartup, "REACTOR_STARTUP", "");
+        Level.Reactor();
+        Alarm(Alarm_Type.Shadow_P1, 111, 1).OnStateChange(Level.State(eChainedPuzzleStatus.Triggered), Level.State(eChainedPuzzleStatus.Active), false);
+        Level.Frames(6);
+        Assert.True(GuiManager.InteractionLayer.MessageVisible);
+
+        terminal.m_command.EvaluateInput("REACTOR_STARTUP");
+        Level.Frames(1);
+        Assert.False(GuiManager.InteractionLayer.MessageVisible);
     }
 
     [Fact]

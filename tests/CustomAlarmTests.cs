@@ -104,6 +104,28 @@ public class CustomAlarmTests
     }
 
     [Fact]
+    public void TheChainPausesBeforeTheScanAtATerminalAndNotAfterIt()
+    {
+        Level.New();
+        LG_ComputerTerminal terminal = Level.Zone(eLocalZoneIndex.Zone_1, terminals: 1).TerminalsSpawnedInZone[0];
+        Level.Alarms(new CustomAlarmData
+        {
+            ConnectedToPuzzleType = 302,
+            Puzzles = { new CustomAlarmPuzzlesData(), new CustomAlarmPuzzlesData { LookForTerminalInOtherZone = true, LookforTerminalInZone = eLocalZoneIndex.Zone_1 }, new CustomAlarmPuzzlesData() },
+        });
+        ChainedPuzzleInstance puzzle = Level.Puzzle(302, 3);
+
+        puzzle.m_chainedPuzzleCores[0].Complete();
+        Level.Frames(3);
+        Assert.False(puzzle.m_chainedPuzzleCores[1].m_isActive);
+        Assert.Contains(terminal.ItemKey, GuiManager.InteractionLayer.m_message);
+
+        terminal.m_command.EvaluateInput("ALARM_RESTORE");
+        puzzle.m_chainedPuzzleCores[1].Complete();
+        Assert.True(puzzle.m_chainedPuzzleCores[2].m_isActive);
+    }
+
+    [Fact]
     public void ARestoreAtAnotherTerminalIsLeftToTheGame()
     {
         PlayToPause();

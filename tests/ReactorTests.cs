@@ -133,7 +133,7 @@ public class ReactorTests
         reactor.m_currentWaveCount = 1;
         reactor.m_currentWaveData = new ReactorWaveData();
         reactor.m_currentWaveData.EnemyWaves.Add(new ReactorWaveEnemyData { SpawnTimeRel = 0.5f, SpawnType = spawnType, WaveSettings = 8, WavePopulation = 9 });
-        reactor.m_currentWaveData.EnemyWaves.Add(new ReactorWaveEnemyData { SpawnType = spawnType });
+        reactor.m_currentWaveData.EnemyWaves.Add(new ReactorWaveEnemyData { SpawnTimeRel = 0.9f, SpawnType = spawnType });
         reactor.m_currentWaveProgress = 0.6f;
         return reactor;
     }
@@ -157,16 +157,23 @@ public class ReactorTests
         Assert.Equal(1, reactor.m_currentEnemyWaveIndex);
     }
 
+    /// <summary>The due wave was spawned once, by the game itself at the reactor.</summary>
+    private static void AssertGameWaveAfterFrames(LG_WardenObjective_Reactor reactor)
+    {
+        Level.Frames(1);
+        Assert.Same(reactor.SpawnNode, ((SurvivalWave)Assert.Single(Waves)).m_courseNode);
+        Assert.Equal(1, reactor.m_currentEnemyWaveIndex);
+    }
+
     [Fact]
     public void CustomReactorSpawnsLeavesPinnedWavesClientsAndMissingZonesAlone()
     {
         Level.New(400);
         Level.Zone(eLocalZoneIndex.Zone_2);
-        LG_WardenObjective_Reactor pinned = DueReactor(eReactorWaveSpawnType.ClosestToReactor);
-        Level.Frames(1);
-        Assert.Empty(Waves);
-        Assert.Equal(0, pinned.m_currentEnemyWaveIndex);
+        AssertGameWaveAfterFrames(DueReactor(eReactorWaveSpawnType.ClosestToReactor));
 
+        Level.New(400);
+        Level.Zone(eLocalZoneIndex.Zone_2);
         SNet.IsMaster = false;
         LG_WardenObjective_Reactor client = DueReactor((eReactorWaveSpawnType)2);
         Level.Frames(1);
@@ -174,9 +181,12 @@ public class ReactorTests
         Assert.Equal(0, client.m_currentEnemyWaveIndex);
 
         Level.New(400);
-        LG_WardenObjective_Reactor noZone = DueReactor((eReactorWaveSpawnType)2);
-        Level.Frames(1);
-        Assert.Empty(Waves);
-        Assert.Equal(0, noZone.m_currentEnemyWaveIndex);
+        AssertGameWaveAfterFrames(DueReactor((eReactorWaveSpawnType)2));
+
+        // A later level whose objective has no entry keeps none of the earlier level's zones.
+        Level.New(500);
+        Level.Zone(eLocalZoneIndex.Zone_2);
+        WardenObjectiveDataBlock.AddBlock(new WardenObjectiveDataBlock { persistentID = 500 });
+        AssertGameWaveAfterFrames(DueReactor((eReactorWaveSpawnType)2));
     }
 }

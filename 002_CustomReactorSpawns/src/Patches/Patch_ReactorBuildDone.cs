@@ -14,6 +14,8 @@ class Patch_ReactorBuildDone
         // Only the host applies the choices, matching the update patch.
         if (SNet.IsMaster && Entry.ReactoSpawnSettings != null)
         {
+            // A container left from an earlier level's reactor in this layer is dropped first.
+            Patch_ReactorUpdate.m_containers.Remove(__instance.SpawnNode.LayerType);
             foreach (var c in Entry.ReactoSpawnSettings)
             {
                 // Each reactor is matched against the active objective of its own layer.

@@ -11,15 +11,16 @@ namespace CustomReactorSpawns.Patches;
 class Patch_ReactorUpdate
 {
     /// <summary>
-    /// Keyed by layer and filled when the reactor build finishes; nothing here ever clears it.
+    /// Keyed by layer; each reactor build on the host drops its layer's entry, then fills it if an
+    /// entry matches the layer's objective.
     /// </summary>
     public static Dictionary<LG_LayerType, SpawnContainer> m_containers = new();
-    public static void Postfix(LG_WardenObjective_Reactor __instance)
+    public static void Prefix(LG_WardenObjective_Reactor __instance)
     {
         if (SNet.IsMaster)
         {
-            // Runs after every frame of the game's own update, so each wave index must be consumed
-            // exactly once.
+            // Runs before every frame of the game's own update, so a wave spawned here is consumed
+            // before the game would spawn it, and each wave index is consumed exactly once.
             if (__instance.m_spawnEnemies && __instance.m_currentEnemyWaveIndex < __instance.m_currentWaveData.EnemyWaves.Count)
             {
                 ReactorWaveEnemyData enemyWaveData = __instance.m_currentWaveData.EnemyWaves[__instance.m_currentEnemyWaveIndex];
@@ -55,8 +56,8 @@ class Patch_ReactorUpdate
                                     }
                                     else
                                     {
-                                        // The index is not advanced here, so this repeats every
-                                        // frame while the wave is due.
+                                        // The index is not advanced here, so the game's own update
+                                        // spawns this wave its usual way.
                                         Logger.LogFatal("ERROR: CustomZoneIndex " + Point.CustomZoneIndex + " does not exist in Layer " + Point.FromLayer);
                                     }
                                 }

@@ -227,7 +227,7 @@ public class EastColony_Alarm_Custom : EastColony_Alarm_Base
                         ECPLogger.LogError($"Stopping waves on Puzzle Show for EVENT {CurrentSurvivalEventID}");
                         StopEvent(CurrentSurvivalEventID);
                     }
-                    if (m_currentPuzzlesData.OnPuzzleShowWavePopulation > 0 && m_currentPuzzlesData.OnPuzzleShowWavePopulation != 0u)
+                    if (m_currentPuzzlesData.OnPuzzleShowWaveSettings > 0 && m_currentPuzzlesData.OnPuzzleShowWavePopulation != 0u)
                     {
                         // Waves are spawned only on the master. They are placed in the elevator
                         // area's course node.
@@ -302,12 +302,12 @@ public class EastColony_Alarm_Custom : EastColony_Alarm_Base
             }
         }
 
-        CustomAlarmPuzzlesData puzzlesData = CustomAlarmData.Puzzles.ElementAtOrDefault(i);
+        CustomAlarmPuzzlesData puzzlesData = CustomAlarmData.Puzzles.ElementAtOrDefault(m_currentIndex);
         bool flag = true;
         // flag2 is true when i is the final scan of the chain, for example i == 2 with 3 scans.
         bool flag2 = chainedPuzzleDataBlock.ChainedPuzzle.Count - 1 == i;
-        // The chain pauses only when this is not the last scan and this puzzle's data asks for a
-        // terminal in another zone. Otherwise, the chain instance is told the scan is done as
+        // The chain pauses only when this is not the last scan and the next puzzle's data asks for
+        // a terminal in another zone. Otherwise, the chain instance is told the scan is done as
         // usual.
         if (!flag2)
         {

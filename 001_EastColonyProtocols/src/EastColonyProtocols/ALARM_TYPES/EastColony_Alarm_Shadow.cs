@@ -129,9 +129,12 @@ namespace EastColonyProtocols.ALARM_TYPES
                         chainedPuzzleInstance.m_chainedPuzzleCores[i].OnPuzzleDone -= cP_Bioscan_Core.OnPuzzleDone;
                         chainedPuzzleInstance.m_chainedPuzzleCores[i].OnPuzzleDone += new Action<int>(Actions_OnPuzzleDone);
                     }
-                    // Runs once per non-null core, so the same handler can be added several times
-                    // to OnInputEvents.
-                    EastColonyProtocols.EastColony.CoreMain.Current.OnInputEvents.Add(OnInputCommand);
+                    // Runs once per non-null core, but the handler is added to OnInputEvents only
+                    // once, so the single removal on solve clears it.
+                    if (!EastColonyProtocols.EastColony.CoreMain.Current.OnInputEvents.Contains(OnInputCommand))
+                    {
+                        EastColonyProtocols.EastColony.CoreMain.Current.OnInputEvents.Add(OnInputCommand);
+                    }
                 }
             }
             action_OnPuzzleDone += OnShadowPuzzleDone;
@@ -365,7 +368,7 @@ namespace EastColonyProtocols.ALARM_TYPES
             {
                 WardenObjectiveEventData wardenObjectiveEventData3 = new WardenObjectiveEventData()
                 {
-                    Trigger = eWardenObjectiveEventTrigger.None,
+                    Trigger = eWardenObjectiveEventTrigger.OnMid,
                     LocalIndex = GameData.eLocalZoneIndex.Zone_10,
                     Type = eWardenObjectiveEventType.None,
                     Layer = LG_LayerType.MainLayer,

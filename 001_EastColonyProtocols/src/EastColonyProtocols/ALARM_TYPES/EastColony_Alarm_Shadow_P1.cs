@@ -93,9 +93,9 @@ namespace EastColonyProtocols.ALARM_TYPES
         public void OnTerminalInput(eECPEventType eECPEventType, string str1, string str2)
         {
             Mastermind.MastermindEvent @event = default;
-            // Only the host stops the wave; the listener removes itself so a later startup does
-            // nothing more.
-            if (eECPEventType == eECPEventType.OnReactorStartUp && SNet.IsMaster)
+            // Only the host stops the wave; every client hides the prompt, and the listener removes
+            // itself so a later startup does nothing more.
+            if (eECPEventType == eECPEventType.OnReactorStartUp)
             {
                 if (SNet.IsMaster && Mastermind.Mastermind.Current.TryGetEvent(CustomSurvivalEventID, ref @event))
                 {
