@@ -16,7 +16,7 @@ public class StartTests
         Assert.Equal(200u, Level.ShippedAlarms.CustomAlarmTypes.Data[0].ConnectedToPuzzleType);
         var modifiers = (System.Collections.IList)typeof(LG_Warden_ReactorModifierManager).GetField("modifiers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(CoreMain.ReactorModifierManager);
         Assert.Equal(400u, Assert.IsType<LG_Warden_ReactorModifier_Custom>(modifiers[1]).ObjectiveDataID);
-        Assert.Equal(400, Assert.Single(CustomReactorSpawns.Entry.ReactoSpawnSettings).TargetWardenObjectiveID);
+        Assert.Equal(400, Assert.Single(CustomReactorSpawns.Entry.ReactorSpawnSettings).TargetWardenObjectiveID);
 
         StringWriter output = new StringWriter();
         TextWriter console = Console.Out;

@@ -13,12 +13,12 @@ public class Entry : BasePlugin
     /// <summary>
     /// Null when no custom content or no file exists; both patches then do nothing with it.
     /// </summary>
-    public static List<SpawnContainer> ReactoSpawnSettings;
+    public static List<SpawnContainer> ReactorSpawnSettings;
     public override void Load()
     {
         var harmony = new Harmony("CRS");
         harmony.PatchAll();
         // Loaded once at plugin load, so edits to the JSON need a restart to apply.
-        JSONUtils.TryGetGetData("CustomReactorSpawns", out ReactoSpawnSettings);
+        JSONUtils.TryGetData("CustomReactorSpawns", out ReactorSpawnSettings);
     }
 }

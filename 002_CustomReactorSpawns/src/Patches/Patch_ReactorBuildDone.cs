@@ -12,11 +12,11 @@ class Patch_ReactorBuildDone
     static void Postfix(LG_WardenObjective_Reactor __instance)
     {
         // Only the host applies the choices, matching the update patch.
-        if (SNet.IsMaster && Entry.ReactoSpawnSettings != null)
+        if (SNet.IsMaster && Entry.ReactorSpawnSettings != null)
         {
             // A container left from an earlier level's reactor in this layer is dropped first.
             Patch_ReactorUpdate.m_containers.Remove(__instance.SpawnNode.LayerType);
-            foreach (var c in Entry.ReactoSpawnSettings)
+            foreach (var c in Entry.ReactorSpawnSettings)
             {
                 // Each reactor is matched against the active objective of its own layer.
                 if (c.TargetWardenObjectiveID == (long)WardenObjectiveManager.ActiveWardenObjective(__instance.SpawnNode.LayerType).persistentID)

@@ -13,7 +13,7 @@ public static class JSONUtils
     /// <summary>
     /// Uses Gamedata to get the correct GameData as per user configuration
     /// </summary>
-    public static bool TryGetGetData<T>(string file, out T LoadedData)
+    public static bool TryGetData<T>(string file, out T LoadedData)
     {
         // Every false return leaves the output at its default, null for reference types.
         LoadedData = default;
@@ -53,7 +53,7 @@ public static class JSONUtils
     public static T GetData<T>(string file)
     {
         // The success flag is dropped, so callers cannot tell a missing file from a null result.
-        TryGetGetData(file, out T Data);
+        TryGetData(file, out T Data);
         return Data;
     }
     public static bool DoesPackageExist => Directory.Exists(ConfigManager.GameDataPath);

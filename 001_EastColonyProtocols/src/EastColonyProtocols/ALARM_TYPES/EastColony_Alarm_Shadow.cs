@@ -32,7 +32,7 @@ namespace EastColonyProtocols.ALARM_TYPES
         /// Recolours every light in the node's collection; does nothing unless the puzzle ID is in
         /// PuzzleIDSAllowedLightEvents.
         /// </summary>
-        public void RedAlarm(AIGraph.AIG_CourseNode node, string color, float intesity)
+        public void RedAlarm(AIGraph.AIG_CourseNode node, string color, float intensity)
         {
             if (!PuzzleIDSAllowedLightEvents.Contains(chainedPuzzleDataBlock.persistentID))
             {
@@ -52,7 +52,7 @@ namespace EastColonyProtocols.ALARM_TYPES
                         // only the first call for a node also creates the collection.
                         collectedLight.light.m_category = LG_Light.LightCategory.General;
                         collectedLight.light.AddModifier((LG_LightModifierType)2);
-                        collectedLight.light.ChangeIntensity(intesity);
+                        collectedLight.light.ChangeIntensity(intensity);
                         collectedLight.light.ChangeColor(color.Hex());
                     }
                 }
@@ -62,7 +62,7 @@ namespace EastColonyProtocols.ALARM_TYPES
                     {
                         collectedLight.light.m_category = LG_Light.LightCategory.General;
                         collectedLight.light.AddModifier((LG_LightModifierType)2);
-                        collectedLight.light.ChangeIntensity(intesity);
+                        collectedLight.light.ChangeIntensity(intensity);
                         collectedLight.light.ChangeColor(color.Hex());
                     }
                 }

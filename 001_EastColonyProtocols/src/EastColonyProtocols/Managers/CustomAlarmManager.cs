@@ -28,7 +28,7 @@ namespace EastColonyProtocols.Managers
 
             // When the JSON file yields nothing, the map stays empty and no puzzle gets a custom
             // alarm.
-            if (JSONUtils.TryGetGetData<CustomAlarmDataTypes>(nameof(CustomAlarmDataTypes), out CustomAlarmTypes))
+            if (JSONUtils.TryGetData<CustomAlarmDataTypes>(nameof(CustomAlarmDataTypes), out CustomAlarmTypes))
             {
                 foreach (CustomAlarmData customAlarmData in CustomAlarmTypes.Data)
                 {

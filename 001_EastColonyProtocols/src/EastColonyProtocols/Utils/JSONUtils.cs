@@ -21,7 +21,7 @@ namespace EastColonyProtocols.Utils
 		/// False when the package folder or file is missing, or the JSON gives null; the success
 		/// log runs even on null.
 		/// </summary>
-		public static bool TryGetGetData<T>(string file, out T LoadedData)
+		public static bool TryGetData<T>(string file, out T LoadedData)
 		{
 			LoadedData = default(T);
 			if (!DoesECPExist)
