@@ -42,7 +42,7 @@ namespace EastColonyProtocols.DramaStates
         }
 
         [HarmonyLib.HarmonyPatch(typeof(DRAMA_Alert), nameof(DRAMA_Alert.Update))]
-        public class Patch_DRAMA_Sneaking_ALERT
+        public class Patch_DRAMA_Alert_UPDATE
         {
             public static bool Prefix(DRAMA_Alert __instance)
             {

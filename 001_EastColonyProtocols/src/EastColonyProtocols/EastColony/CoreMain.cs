@@ -39,7 +39,7 @@ namespace EastColonyProtocols.EastColony
         public int TriggerErrorAlarm;
         public bool Inited;
         public LG_WardenObjective_Reactor reactor;
-        public List<EastColony_Alarm_Base> eastColony_Alarmsl;
+        public List<EastColony_Alarm_Base> eastColony_Alarms;
 
         /// <summary>
         /// Handlers run in list order for every terminal command. The first one that returns true
@@ -52,7 +52,7 @@ namespace EastColonyProtocols.EastColony
         
         public CoreMain()
         {
-            eastColony_Alarmsl = new List<EastColony_Alarm_Base>();
+            eastColony_Alarms = new List<EastColony_Alarm_Base>();
             OnInputEvents = new List<Func<LG_ComputerTerminalCommandInterpreter, TERM_Command, string, string, string, bool>>();
         }
         /// <summary>
@@ -234,7 +234,7 @@ namespace EastColonyProtocols.EastColony
         }
 
         [HarmonyPatch(typeof(ChainedPuzzleInstance), nameof(ChainedPuzzleInstance.OnStateChange))]
-        public class Patch_ChainedPuzzleInstance_Setup_OnStateChange
+        public class Patch_ChainedPuzzleInstance_OnStateChange
         {
             public static void Postfix(ChainedPuzzleInstance __instance, pChainedPuzzleState oldState, pChainedPuzzleState newState, bool isRecall)
             {
@@ -254,7 +254,7 @@ namespace EastColonyProtocols.EastColony
         /// damage handling.
         /// </summary>
         [HarmonyPatch(typeof(Dam_EnemyDamageBase), "Setup")]
-        public class Patch_OnPrefabManagerBuild
+        public class Patch_Dam_EnemyDamageBase_Setup
         {
             public static void Postfix(EnemyAgent owner, float startingHealthRel, float startingGlueRel)
             {
