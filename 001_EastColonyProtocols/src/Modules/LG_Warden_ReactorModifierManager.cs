@@ -52,9 +52,9 @@ namespace Modules
 		/// </summary>
 		public void CallEvents(eEventType eEvent, object[] events)
 		{
-			foreach (var LG_Warden_ReactorModifier in reactormodifiers.Values)
-				if (LG_Warden_ReactorModifier.HasReactor && LG_Warden_ReactorModifier.Execute != null)
-					LG_Warden_ReactorModifier.Execute(eEvent, events);
+			foreach (var modifier in reactormodifiers.Values)
+				if (modifier.HasReactor && modifier.Execute != null)
+					modifier.Execute(eEvent, events);
 		}
 
 		/// <summary>
@@ -63,8 +63,8 @@ namespace Modules
 		/// </summary>
 		public void SetReactor(LG_WardenObjective_Reactor reactor)
 		{
-			foreach (LG_Warden_ReactorModifier VARIABLE in modifiers)
-				VARIABLE.SetReactor(reactor);
+			foreach (LG_Warden_ReactorModifier modifier in modifiers)
+				modifier.SetReactor(reactor);
 		}
 
 		/// <summary>
@@ -72,11 +72,11 @@ namespace Modules
 		/// </summary>
 		public void OnStateChange(LG_WardenObjective_Reactor reactor, pReactorState oldState, pReactorState newState, bool isDropinState)
 		{
-			foreach (var VARIABLE in modifiers)
+			foreach (var modifier in modifiers)
 			{
-				if (VARIABLE.Reactor == reactor)
-					if (VARIABLE.ExecuteOnStateChanged != null)
-						VARIABLE.ExecuteOnStateChanged(oldState, newState, isDropinState);
+				if (modifier.Reactor == reactor)
+					if (modifier.ExecuteOnStateChanged != null)
+						modifier.ExecuteOnStateChanged(oldState, newState, isDropinState);
 			}
 		}
 

@@ -92,8 +92,8 @@ namespace Modules
 					if (Event.Enabled == false) continue;
 					// The lambda captures the loop variable, which is fresh per iteration in C# 5
 					// and later.
-					Action New = () => DelayEvent(Event);
-					EastColonyProtocols.EastColony.CoreMain.CallBackManager.AddCallBack(New, Event.EventDelay);
+					Action delayedEvent = () => DelayEvent(Event);
+					EastColonyProtocols.EastColony.CoreMain.CallBackManager.AddCallBack(delayedEvent, Event.EventDelay);
 				}
 		}
 
@@ -174,7 +174,7 @@ namespace Modules
 					state = ReactorWaves[WaveID].OnStartUp_Complete;
 					break;
 			}
-			Mastermind.MastermindEvent gettedEvent = null;
+			Mastermind.MastermindEvent foundEvent = null;
 			if (state != null)
 				foreach (var triggerEvent in state.EventsOnEnter)
 				if (triggerEvent.MasterMindEventTrigger != null)
@@ -182,8 +182,8 @@ namespace Modules
 					{
 						// Only events still known to Mastermind are stopped; missing IDs are
 						// ignored.
-						if(Mastermind.Mastermind.Current.TryGetEvent(triggerEvent.MasterMindEventTrigger.MasterMindEventID, ref gettedEvent))
-						gettedEvent.StopEvent();
+						if(Mastermind.Mastermind.Current.TryGetEvent(triggerEvent.MasterMindEventTrigger.MasterMindEventID, ref foundEvent))
+						foundEvent.StopEvent();
 					}
 		}
 	}

@@ -21,7 +21,7 @@ namespace EastColonyProtocols.ALARM_TYPES
         /// <summary>
         /// Backing field for CurrentSurvivalEventID; a value of 0 means not fetched yet.
         /// </summary>
-        protected ushort e;
+        protected ushort currentSurvivalEventID;
         public ChainedPuzzleInstance chainedPuzzleInstance;
         public ChainedPuzzleDataBlock chainedPuzzleDataBlock;
 
@@ -62,16 +62,16 @@ namespace EastColonyProtocols.ALARM_TYPES
 
             get
             {
-                if (this.e == 0)
+                if (this.currentSurvivalEventID == 0)
                 {
-                    this.e = chainedPuzzleInstance.GetSetSurvivalWaveID();
+                    this.currentSurvivalEventID = chainedPuzzleInstance.GetSetSurvivalWaveID();
                 }
 
-                return this.e;
+                return this.currentSurvivalEventID;
             }
             set
             {
-                this.e = value;
+                this.currentSurvivalEventID = value;
             }
         }
 

@@ -303,28 +303,28 @@ public class EastColony_Alarm_Custom : EastColony_Alarm_Base
         }
 
         CustomAlarmPuzzlesData puzzlesData = CustomAlarmData.Puzzles.ElementAtOrDefault(m_currentIndex);
-        bool flag = true;
-        // flag2 is true when i is the final scan of the chain, for example i == 2 with 3 scans.
-        bool flag2 = chainedPuzzleDataBlock.ChainedPuzzle.Count - 1 == i;
+        bool reportDone = true;
+        // isLastScan is true when i is the final scan of the chain, for example i == 2 with 3 scans.
+        bool isLastScan = chainedPuzzleDataBlock.ChainedPuzzle.Count - 1 == i;
         // The chain pauses only when this is not the last scan and the next puzzle's data asks for
         // a terminal in another zone. Otherwise, the chain instance is told the scan is done as
         // usual.
-        if (!flag2)
+        if (!isLastScan)
         {
             if (puzzlesData != null)
             {
                 if (puzzlesData.LookForTerminalInOtherZone)
                 {
-                    flag = false;
+                    reportDone = false;
                 }
             }
         }
 
-        if (flag)
+        if (reportDone)
         {
             chainedPuzzleInstance.OnPuzzleDone(i);
             // End-of-alarm lighting applies only after the final scan.
-            if (flag2)
+            if (isLastScan)
             {
                 if (CustomAlarmData.CueLightsOnOnEnd)
                 {

@@ -111,22 +111,22 @@ namespace EastColonyProtocols.ALARM_TYPES
         public void DelayApexEvent()
         {
             Vector3 ElevatorPos = Builder.GetElevatorArea().Position;
-            Action action3 = new Action(() =>
+            Action tankRoar = new Action(() =>
             {
                 new CellSoundPlayer(ElevatorPos).Post(AK.EVENTS.DISTANT_ROAR_TANK);
             });
 
-            Action action2 = new Action(() =>
+            Action largeRoar = new Action(() =>
             {
                 new CellSoundPlayer(ElevatorPos).Post(AK.EVENTS.DISTANT_ROAR_LARGE);
             });
 
-            Action action1 = new Action(() =>
+            Action apexMusic = new Action(() =>
             {
                 MusicManager.Current.m_machine.Sound.Post(AK.EVENTS.APEX_COMBAT_REGULAR);
                 MusicManager.Current.m_machine.Sound.Post(AK.EVENTS.MUSIC_APEX_COMBAT);
             });
-            Action action4 = new Action(() =>
+            Action showPrompt = new Action(() =>
             {
                 custompuiMessage.Enabled = true;
                 custompuiMessage.GUIStyle = ePUIMessageStyle.Error;
@@ -134,10 +134,10 @@ namespace EastColonyProtocols.ALARM_TYPES
             });
             // Timed in seconds after activation: tank roar at 1, apex music at 2, large roar at 3,
             // prompt at 5.
-            CoreMain.CallBackManager.AddCallBack(action3, 1);
-            CoreMain.CallBackManager.AddCallBack(action1, 2);
-            CoreMain.CallBackManager.AddCallBack(action2, 3f);
-            CoreMain.CallBackManager.AddCallBack(action4, 5);
+            CoreMain.CallBackManager.AddCallBack(tankRoar, 1);
+            CoreMain.CallBackManager.AddCallBack(apexMusic, 2);
+            CoreMain.CallBackManager.AddCallBack(largeRoar, 3f);
+            CoreMain.CallBackManager.AddCallBack(showPrompt, 5);
         }
     }
 }

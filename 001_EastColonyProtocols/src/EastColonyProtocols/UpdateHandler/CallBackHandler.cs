@@ -17,12 +17,12 @@ namespace EastColonyProtocols.UpdateHandler
         /// </summary>
         public CallBackData AddCallBack(Action callback, float ExecutionTimer)
         {
-            var gg = new CallBackData();
-            gg.ExecuteTimer = Clock.Time + ExecutionTimer;
-            gg.Callback = callback;
-            gg.Manager = this;
-            Callbacks.Add(gg);
-            return gg;
+            var callBackData = new CallBackData();
+            callBackData.ExecuteTimer = Clock.Time + ExecutionTimer;
+            callBackData.Callback = callback;
+            callBackData.Manager = this;
+            Callbacks.Add(callBackData);
+            return callBackData;
         }
     }
 
