@@ -20,7 +20,7 @@ namespace SurvivalWavesModifier
 			GrouptoGet = null;
 			if (Mastermind.Mastermind.Current != null && Mastermind.Mastermind.Current.m_activeGroups.Count > 0)
 				foreach (var ActiveGroup_EnemyGroup in Mastermind.Mastermind.Current.m_activeGroups)
-				if(ActiveGroup_EnemyGroup != null && ((MastermindEvent)ActiveGroup_EnemyGroup.SurvivalWave).EventID == EventID)
+				if(ActiveGroup_EnemyGroup != null && ActiveGroup_EnemyGroup.SurvivalWave.EventID == EventID)
 					{
 						GrouptoGet = ActiveGroup_EnemyGroup;
 						return true;

@@ -30,7 +30,7 @@ namespace SurvivalWavesModifier
 			/// </summary>
 			public static bool Prefix(SurvivalWave __instance)
 			{
-				if (MasterMindModifierManager.Current.IsWaveHolding(((MastermindEvent)__instance).EventID))
+				if (MasterMindModifierManager.Current.IsWaveHolding(__instance.EventID))
 					return false;
 				else
 					return true;

@@ -19,7 +19,7 @@ class Patch_ReactorBuildDone
             foreach (var c in Entry.ReactorSpawnSettings)
             {
                 // Each reactor is matched against the active objective of its own layer.
-                if (c.TargetWardenObjectiveID == (long)WardenObjectiveManager.ActiveWardenObjective(__instance.SpawnNode.LayerType).persistentID)
+                if (c.TargetWardenObjectiveID == WardenObjectiveManager.ActiveWardenObjective(__instance.SpawnNode.LayerType).persistentID)
                 {
                     // One container per layer; a later build in that layer replaces the earlier
                     // one.

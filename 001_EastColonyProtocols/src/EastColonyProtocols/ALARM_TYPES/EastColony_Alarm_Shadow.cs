@@ -275,7 +275,7 @@ namespace EastColonyProtocols.ALARM_TYPES
             {
                 switch (cmd)
                 {
-                    case (TERM_Command)100: //ALARM_RESTORE
+                    case (TERM_Command)CustomTermCommands.AlarmSequenceRestore:
                         if (chainedPuzzleDataBlock.persistentID == 105)
                         {
                             Reactor.m_sound.Post(AK.EVENTS.ALARM_AMBIENT_STOP);

@@ -22,9 +22,9 @@ namespace EastColonyProtocols.ALARM_TYPES
             base.OnPuzzleSetup(instance, data);
             // Handlers are assigned after the base setup so they apply to this instance's
             // callbacks.
-            action_OnStateChanged = (System.Action<pChainedPuzzleState, pChainedPuzzleState, bool>)OnStateChanged;
-            action_OnPuzzleSolved = (System.Action)OnPuzzleFinished;
-            action_OnPuzzleDone = (System.Action<int>)OnPuzzleDone;
+            action_OnStateChanged = OnStateChanged;
+            action_OnPuzzleSolved = OnPuzzleFinished;
+            action_OnPuzzleDone = OnPuzzleDone;
             // Sets grey, black and light grey for the secondary, background and primary colour
             // modes at index 0.
             SetCustomColor(0, eChainedPuzzleGraphicsColorMode.SECONDARY, "575757".Hex());
