@@ -151,7 +151,7 @@ namespace EastColonyProtocols.DramaStates
         }
     }
     #region GlobalPatch
-    class Patch_GlobalMessage
+    class Patch_Global
     {
         [HarmonyLib.HarmonyPatch(typeof(Global))]
         internal class Inject_Global
